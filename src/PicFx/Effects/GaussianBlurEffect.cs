@@ -14,11 +14,11 @@ namespace PicFx.Effects {
     public GaussianBlurEffect(float strength) {
       radius = (int)Math.Ceiling(strength * 3);
       double[] weights = new double[2 * radius + 1];
+      double sum = 0;
       for (int i = -radius; i <= radius; i++) {
         weights[i + radius] = Math.Exp(-i * i / (2d * strength * strength));
+        sum += weights[i + radius];
       }
-      double sum = 0;
-      foreach (double weight in weights) sum += weight;
       kernel = new int[weights.Length];
       int total = 0;
       for (int i = 0; i < weights.Length; i++) {
