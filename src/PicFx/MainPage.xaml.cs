@@ -100,14 +100,15 @@ namespace PicFx {
             // The dispatcher is captured here so the pool thread can post the result back to the
             // UI thread.
             var dispatcher = Dispatcher;
+            // The bitmap belongs to the UI thread, so its size and pixels are read here.
+            int width = bitmap.PixelWidth;
+            int height = bitmap.PixelHeight;
+            int[] pixels = bitmap.Pixels;
             ThreadPool.QueueUserWorkItem((state) => {
-
-                int width = bitmap.PixelWidth;
-                int height = bitmap.PixelHeight;
 
                 // Index [0] holds the tinted gray image and [1] its inverse. The inverse is
                 // blurred and then dodge-blended over the gray, which gives the pencil look.
-                int[][] resultPixels = new SketchEffect().Process(bitmap.Pixels, width, height, blurValue, luminanceValue);
+                int[][] resultPixels = new SketchEffect().Process(pixels, width, height, blurValue, luminanceValue);
 
                 resultPixels[1] = new GaussianBlurEffect(blurValue).Process(resultPixels[1], width, height);
                 resultPixels[1] = BlendingEffect.Process(resultPixels[1], resultPixels[0], width, height, luminanceValue);

@@ -29,8 +29,10 @@ namespace System.Windows.Media.Imaging {
     public class BitmapSource : ImageSource {
         internal int[] pixels = new int[0];
 
-        public int PixelWidth { get; internal set; }
-        public int PixelHeight { get; internal set; }
+        private int pixelWidth, pixelHeight;
+
+        public int PixelWidth { get { Threading.Dispatcher.VerifyAccess(); return pixelWidth; } internal set { pixelWidth = value; } }
+        public int PixelHeight { get { Threading.Dispatcher.VerifyAccess(); return pixelHeight; } internal set { pixelHeight = value; } }
 
         internal void SetPixels(SKBitmap bitmap) {
             PixelWidth = bitmap.Width;
@@ -74,7 +76,7 @@ namespace System.Windows.Media.Imaging {
             source.pixels.CopyTo(pixels, 0);
         }
 
-        public int[] Pixels { get { return pixels; } }
+        public int[] Pixels { get { Threading.Dispatcher.VerifyAccess(); return pixels; } }
     }
 
     public static class WriteableBitmapExtensions {

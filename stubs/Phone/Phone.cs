@@ -122,7 +122,10 @@ namespace Microsoft.Devices {
 
 namespace Microsoft.Xna.Framework.Media {
     // The picture library is the folder that PHONE_PICTURES names, else Pictures in the current directory.
-    public class MediaLibrary {
+    public class MediaLibrary : IDisposable {
+        // The phone's library holds native resources; the folder holds none.
+        public void Dispose() { }
+
         public void SavePicture(string name, Stream source) {
             var folder = System.Environment.GetEnvironmentVariable("PHONE_PICTURES") ?? "Pictures";
             var path = Path.Combine(Directory.CreateDirectory(folder).FullName, name);

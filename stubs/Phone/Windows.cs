@@ -96,10 +96,21 @@ namespace System.Windows {
 namespace System.Windows.Threading {
     public class Dispatcher {
         internal static readonly Dispatcher UI = new Dispatcher();
+        // Set while the UI thread runs, and carried into the work that it hands to other threads.
+        private static readonly AsyncLocal<bool> fromUI = new AsyncLocal<bool>();
 
         // Runs the action at once, one at a time, as the UI thread would.
         public void BeginInvoke(Action a) {
-            lock (this) a();
+            lock (this) {
+                bool was = fromUI.Value;
+                fromUI.Value = true;
+                try { a(); } finally { fromUI.Value = was; }
+            }
+        }
+
+        // As on the phone, work that the UI thread handed to another thread may not read its bitmaps.
+        internal static void VerifyAccess() {
+            if (fromUI.Value && !Monitor.IsEntered(UI)) throw new UnauthorizedAccessException("Invalid cross-thread access.");
         }
     }
 }

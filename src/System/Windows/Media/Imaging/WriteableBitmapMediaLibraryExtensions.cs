@@ -34,10 +34,11 @@ namespace System.Windows.Media.Imaging {
                 // from the current position, so the stream is rewound first.
                 ms.Seek(0, SeekOrigin.Begin);
                 // Add the image to the camera roll
-                MediaLibrary library = new MediaLibrary();
-                // The stream stays open until SavePicture returns and is disposed when the using
-                // block exits.
-                library.SavePicture(name, ms);
+                using (MediaLibrary library = new MediaLibrary()) {
+                    // The stream stays open until SavePicture returns and is disposed when the using
+                    // block exits.
+                    library.SavePicture(name, ms);
+                }
             }
         }
     }
