@@ -62,7 +62,7 @@ namespace PicFx.Effects {
       /// maps to 64; values below 1 darken and values above 1 lighten.
       /// </summary>
       private static byte gammaPixel(int x, float Value) {
-        return (byte)Math.Min(255, (int)(Math.Pow(x / 255d, (double)(1f / Value)) * 255d + 0.5));
+        return (byte)Math.Min(255, (int)(Math.Pow(x / 255d, 1f / Value) * 255d + 0.5));
       }
 
 

@@ -29,7 +29,7 @@ namespace PicFx.Effects {
         r = (byte)(255 - r);
         g = (byte)(255 - g);
         b = (byte)(255 - b);
-        result[i] = (a << 24) | (r << 16) | (g << 8) | (byte)b;
+        result[i] = (a << 24) | (r << 16) | (g << 8) | b;
       }
       return result;
     }

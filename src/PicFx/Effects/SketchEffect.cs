@@ -80,7 +80,7 @@ namespace PicFx.Effects {
         }
 
       private static int gammaPixel(int x, float Value) {
-        return (byte)Math.Min(255, (int)(Math.Pow(x / 255d, (double)(1f / Value)) * 255d + 0.5));
+        return (byte)Math.Min(255, (int)(Math.Pow(x / 255d, 1f / Value) * 255d + 0.5));
       }
 
  	}
